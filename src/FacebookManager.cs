@@ -1,0 +1,6 @@
+using UnityEngine;
+
+class FacebookManager : MonoBehaviour {
+	public FacebookManager () {
+	}
+}
