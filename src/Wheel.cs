@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Wheel : MonoBehaviour
+{
+    //the wheel mesh of this holder
+    public GameObject model;
+}
