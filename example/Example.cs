@@ -86,7 +86,8 @@ public static class Example
         Resources.Register("CowlHoodMesh", Part(null, "CowlHoodMesh", new Material("CowlFrame"), new Material("CowlHood")));
         foreach (string id in new[] { "01", "02" }) {
             foreach (string corner in new[] { "FL", "FR", "RL", "RR" }) {
-                Resources.Register(id + "Whl Drag " + corner, Part(null, id + "Whl Drag " + corner, new Material("Rim" + id), new Material("Tyre")));
+                string name = id + "Whl Drag " + corner;
+                Resources.Register(name, Part(null, name, new Material("Rim" + id), new Material("Tyre")));
             }
         }
     }

@@ -161,6 +161,11 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine)
         {
+            Resume(routine);
+        }
+
+        static void Resume(IEnumerator routine)
+        {
             if (routine.MoveNext()) {
                 coroutines.Add(routine);
             }
@@ -187,9 +192,7 @@ namespace UnityEngine
                     continue;
                 }
                 coroutines.Remove(routine);
-                if (routine.MoveNext()) {
-                    coroutines.Add(routine);
-                }
+                Resume(routine);
             }
         }
     }
