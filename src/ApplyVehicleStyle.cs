@@ -547,7 +547,7 @@ public class ApplyVehicleStyle : MonoBehaviour
             this.SetHoodColor();
             this.SetSpoilerColor();
         }
-        else
+        else if (bodyRenderer != null)
         {
             Material[] materials = new Material[bodyRenderer.materials.Length];
             

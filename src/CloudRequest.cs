@@ -35,7 +35,7 @@ public class CloudRequest : MonoBehaviour
             if (httpError != null) {
                 return httpError;
             }
-            if (Response[0].ContainsKey("ERROR")) {
+            if (HasData && Response[0].ContainsKey("ERROR")) {
                 return Response[0]["ERROR"].ToString();
             }
             return "Unknown error with CloudRequest.";
@@ -79,7 +79,7 @@ public class CloudRequest : MonoBehaviour
 
         }
 
-        WWW request = new WWW("http://cloudgames.example/cloudrequest.aspx", form);
+        WWW request = new WWW("https://cloudgames.example/cloudrequest.aspx", form);
 
         yield return request;
 

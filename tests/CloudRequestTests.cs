@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -10,7 +11,7 @@ using Xunit;
 public class CloudRequestTests : IDisposable
 {
     const int Port = 5081;
-    readonly HttpListener server = CloudServer.Start(Port);
+    readonly TcpListener server = CloudServer.Start(Port);
 
     public CloudRequestTests()
     {
@@ -19,7 +20,7 @@ public class CloudRequestTests : IDisposable
 
     public void Dispose()
     {
-        server.Close();
+        server.Stop();
         GameState.PlayerId = 0;
         GameState.PasswordHash = null;
     }
@@ -82,7 +83,7 @@ public class CloudRequestTests : IDisposable
     [Fact]
     public void AnUnreachableServerGivesTheHttpFailure()
     {
-        server.Close();
+        server.Stop();
 
         CloudRequest request = GetPlayer(2);
 

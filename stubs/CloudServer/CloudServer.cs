@@ -1,63 +1,108 @@
 // Stands in for the game's cloud server, which can't be had here: it answers
-// POST /cloudrequest.aspx as CloudRequest expects, with the players in players.json.
+// POST https://cloudgames.example/cloudrequest.aspx as CloudRequest expects, with the players in players.json.
+// Clients reach it as their proxy: it takes the CONNECT tunnel itself and answers inside TLS, with a
+// certificate made at start and written to cloudserver.crt beside the program for clients to trust.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
 
 public static class CloudServer
 {
+    const string Host = "cloudgames.example";
+
     static readonly Dictionary<string, JsonElement>[] players = JsonSerializer.Deserialize<Dictionary<string, JsonElement>[]>(
         File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "players.json")));
+
+    static readonly string certificateFile = Path.Combine(AppContext.BaseDirectory, "cloudserver.crt");
+
+    static readonly X509Certificate2 certificate = Certificate();
 
     public static void Main()
     {
         Start(5080);
-        Console.WriteLine("Cloud server stand-in listening on port 5080");
+        Console.WriteLine("Cloud server stand-in listening on port 5080, with its certificate in " + certificateFile);
         Thread.Sleep(Timeout.Infinite);
     }
 
     /// <summary>
-    /// Answers requests on the port, for any host name, until the listener is stopped
+    /// Answers the tunnels that clients open on the port, until the listener is stopped
     /// </summary>
-    public static HttpListener Start(int port)
+    public static TcpListener Start(int port)
     {
-        HttpListener listener = new HttpListener();
-        listener.Prefixes.Add("http://*:" + port + "/");
+        TcpListener listener = new TcpListener(IPAddress.Any, port);
         listener.Start();
         new Thread(() => {
-            while (listener.IsListening) {
-                try {
-                    Answer(listener.GetContext());
-                } catch (HttpListenerException) {
+            try {
+                while (true) {
+                    TcpClient client = listener.AcceptTcpClient();
+                    ThreadPool.QueueUserWorkItem(_ => Answer(client));
                 }
+            } catch (SocketException) {
+            } catch (ObjectDisposedException) {
             }
         }) { IsBackground = true }.Start();
         return listener;
     }
 
-    static void Answer(HttpListenerContext context)
+    /// <summary>
+    /// Makes a self-signed certificate for the game's server and writes it out for clients to trust
+    /// </summary>
+    static X509Certificate2 Certificate()
     {
-        HttpListenerResponse response = context.Response;
-        if (context.Request.HttpMethod != "POST" || context.Request.Url.AbsolutePath != "/cloudrequest.aspx") {
-            response.StatusCode = 404;
-            response.Close();
-            return;
+        using RSA key = RSA.Create(2048);
+        CertificateRequest request = new CertificateRequest("CN=" + Host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+        names.AddDnsName(Host);
+        request.CertificateExtensions.Add(names.Build());
+        X509Certificate2 made = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+        File.WriteAllText(certificateFile, made.ExportCertificatePem());
+        return made;
+    }
+
+    static void Answer(TcpClient client)
+    {
+        using (client) {
+            try {
+                NetworkStream stream = client.GetStream();
+                StreamReader proxied = new StreamReader(stream);
+                string tunnel = proxied.ReadLine();
+                ReadHeaders(proxied);
+                if (!tunnel.StartsWith("CONNECT " + Host + ":443 ")) {
+                    Write(stream, "404 Not Found", "");
+                    return;
+                }
+                stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+                using SslStream tls = new SslStream(stream);
+                tls.AuthenticateAsServer(certificate);
+                StreamReader reader = new StreamReader(tls);
+                string line = reader.ReadLine();
+                int length = int.Parse(ReadHeaders(reader).GetValueOrDefault("content-length", "0"));
+                if (line != "POST /cloudrequest.aspx HTTP/1.1") {
+                    Write(tls, "404 Not Found", "");
+                    return;
+                }
+                char[] body = new char[length];
+                reader.ReadBlock(body, 0, length);
+                List<KeyValuePair<string, string>> fields = new string(body).Split('&', StringSplitOptions.RemoveEmptyEntries)
+                    .Select(field => field.Split('='))
+                    .Select(pair => new KeyValuePair<string, string>(WebUtility.UrlDecode(pair[0]), WebUtility.UrlDecode(pair[1])))
+                    .ToList();
+                string answer = Reply(fields);
+                Console.WriteLine("POST " + new string(body) + " -> " + answer);
+                Write(tls, "200 OK", answer);
+            } catch (Exception e) {
+                Console.WriteLine("Dropped a connection: " + e.Message);
+            }
         }
-        string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-        List<KeyValuePair<string, string>> fields = body.Split('&', StringSplitOptions.RemoveEmptyEntries)
-            .Select(field => field.Split('='))
-            .Select(pair => new KeyValuePair<string, string>(WebUtility.UrlDecode(pair[0]), WebUtility.UrlDecode(pair[1])))
-            .ToList();
-        string answer = Reply(fields);
-        Console.WriteLine("POST " + body + " -> " + answer);
-        response.ContentType = "application/json";
-        response.Close(Encoding.UTF8.GetBytes(answer), false);
     }
 
     static string Reply(List<KeyValuePair<string, string>> fields)
@@ -86,5 +131,22 @@ public static class CloudServer
     static string Error(string message)
     {
         return JsonSerializer.Serialize(new[] { new Dictionary<string, string> { ["ERROR"] = message } });
+    }
+
+    static Dictionary<string, string> ReadHeaders(StreamReader reader)
+    {
+        Dictionary<string, string> headers = new Dictionary<string, string>();
+        for (string line = reader.ReadLine(); !string.IsNullOrEmpty(line); line = reader.ReadLine()) {
+            headers[line.Substring(0, line.IndexOf(':')).ToLowerInvariant()] = line.Substring(line.IndexOf(':') + 1).Trim();
+        }
+        return headers;
+    }
+
+    static void Write(Stream stream, string status, string answer)
+    {
+        byte[] body = Encoding.UTF8.GetBytes(answer);
+        stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: application/json\r\nContent-Length: "
+            + body.Length + "\r\nConnection: close\r\n\r\n"));
+        stream.Write(body);
     }
 }
