@@ -90,14 +90,14 @@ public static class CloudServer
                     Write(tls, "404 Not Found", "");
                     return;
                 }
-                char[] body = new char[length];
-                reader.ReadBlock(body, 0, length);
-                List<KeyValuePair<string, string>> fields = new string(body).Split('&', StringSplitOptions.RemoveEmptyEntries)
+                char[] read = new char[length];
+                string body = new string(read, 0, reader.ReadBlock(read, 0, length));
+                List<KeyValuePair<string, string>> fields = body.Split('&', StringSplitOptions.RemoveEmptyEntries)
                     .Select(field => field.Split('='))
                     .Select(pair => new KeyValuePair<string, string>(WebUtility.UrlDecode(pair[0]), WebUtility.UrlDecode(pair[1])))
                     .ToList();
                 string answer = Reply(fields);
-                Console.WriteLine("POST " + new string(body) + " -> " + answer);
+                Console.WriteLine("POST " + body + " -> " + answer);
                 Write(tls, "200 OK", answer);
             } catch (Exception e) {
                 Console.WriteLine("Dropped a connection: " + e.Message);
@@ -137,7 +137,8 @@ public static class CloudServer
     {
         Dictionary<string, string> headers = new Dictionary<string, string>();
         for (string line = reader.ReadLine(); !string.IsNullOrEmpty(line); line = reader.ReadLine()) {
-            headers[line.Substring(0, line.IndexOf(':')).ToLowerInvariant()] = line.Substring(line.IndexOf(':') + 1).Trim();
+            string[] header = line.Split(':', 2);
+            headers[header[0].ToLowerInvariant()] = header[1].Trim();
         }
         return headers;
     }
