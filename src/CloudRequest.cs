@@ -72,7 +72,7 @@ public class CloudRequest : MonoBehaviour
         foreach (KeyValuePair<string, object> pair in this.RequestData) {
 
             if (pair.Value is int) {
-                form.AddField(pair.Key, ((int)pair.Value));
+                form.AddField(pair.Key, (int)pair.Value);
             } else {
                 form.AddField(pair.Key, pair.Value.ToString());
             }
@@ -102,7 +102,7 @@ public class CloudRequest : MonoBehaviour
     public CloudRequest(int playerId, string passwordHash, List<KeyValuePair<string, object>> data, Complete callBack) : this(playerId, passwordHash, data) 
     {
         if (callBack != null) {
-            OnComplete = new Complete(callBack);
+            OnComplete = callBack;
         }
     }
 
@@ -111,7 +111,7 @@ public class CloudRequest : MonoBehaviour
         this.RequestData = data;
 
         if (callBack != null) {
-            OnComplete = new Complete(callBack);
+            OnComplete = callBack;
         }
     }
 
@@ -127,7 +127,6 @@ public class CloudRequest : MonoBehaviour
 
     public string RequestHash {
         get {
-            string hash = string.Empty;
             string dataString = string.Empty;
             
             foreach (KeyValuePair<string, object> entry in RequestData) {
@@ -139,8 +138,7 @@ public class CloudRequest : MonoBehaviour
             dataString += RequestData.Count.ToString();
             
             dataString = Utility.MD5(dataString);
-            hash = Utility.MD5(dataString);
-            return hash;
+            return Utility.MD5(dataString);
         }
     }
 
