@@ -239,20 +239,20 @@ public class ApplyVehicleStyle : MonoBehaviour
             {
                 Debug.Log("Figuring out wheelie bars");
                 wheelieBars.SetActive(this.showWheelieBars);
-                if (style.HasSingleWheelieBar && wheelieBars.gameObject.transform.FindChild("SingleWheelieParent"))
+                if (style.HasSingleWheelieBar && wheelieBars.transform.FindChild("SingleWheelieParent"))
                 {
                     Debug.Log("Showing single");
                     wheelieBars.GetComponent<MeshRenderer>().enabled = false;
-                    wheelieBars.gameObject.transform.FindChild("SingleWheelieParent").gameObject.SetActive(true);
+                    wheelieBars.transform.FindChild("SingleWheelieParent").gameObject.SetActive(true);
                 }
                 else
                 {
                     Debug.Log("Showing double");
                     wheelieBars.GetComponent<MeshRenderer>().enabled = true;
 
-                    if (wheelieBars.gameObject.transform.FindChild("SingleWheelieParent"))
+                    if (wheelieBars.transform.FindChild("SingleWheelieParent"))
                     {
-                        wheelieBars.gameObject.transform.FindChild("SingleWheelieParent").gameObject.SetActive(false);
+                        wheelieBars.transform.FindChild("SingleWheelieParent").gameObject.SetActive(false);
                     }
                 }
             }

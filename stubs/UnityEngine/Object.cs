@@ -63,8 +63,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
-        public GameObject gameObject => this;
-
         public bool activeSelf { get; private set; } = true;
 
         public void SetActive(bool value)
